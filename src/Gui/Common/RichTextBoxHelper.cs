@@ -10,9 +10,9 @@ namespace ChaKi.Gui.Common
             DependencyProperty.RegisterAttached("Document", typeof(FlowDocument),
             typeof(RichTextBoxHelper), new PropertyMetadata(OnDocumentChanged));
 
-        public static string GetDocument(DependencyObject dependencyObject)
+        public static FlowDocument GetDocument(DependencyObject dependencyObject)
         {
-            return (string)dependencyObject.GetValue(DocumentProperty);
+            return (FlowDocument)dependencyObject.GetValue(DocumentProperty);
         }
 
         public static void SetDocument(DependencyObject dependencyObject, FlowDocument document)
