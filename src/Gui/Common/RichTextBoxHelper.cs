@@ -23,7 +23,8 @@ namespace ChaKi.Gui.Common
         private static void OnDocumentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             RichTextBox richTextBox = (RichTextBox)d;
-            FlowDocument fd = (FlowDocument)e.NewValue;
+            // A cleared value leaves the box an empty document, as RichTextBox.Document takes no null.
+            FlowDocument fd = (FlowDocument)e.NewValue ?? new FlowDocument();
             // Skips the swap when the box already shows this document.
             if (richTextBox.Document != e.NewValue)
             {
@@ -34,7 +35,7 @@ namespace ChaKi.Gui.Common
                 {
                     tmpRichTextBox.Document = new FlowDocument();
                 }
-                richTextBox.Document = (FlowDocument)e.NewValue;
+                richTextBox.Document = fd;
             }
         }
     }
