@@ -160,7 +160,7 @@ namespace ChaKi.Gui.AnnotationView
                                 i = groups.Count;
                                 groups.Add(g);
                             }
-                            ann.Background = Colors[i % 8];
+                            ann.Background = Colors[i % Colors.Length];
                         }
                         ann.BeginHilight += Ann_BeginHilight;
                         ann.EndHilight += Ann_EndHilight;
@@ -291,7 +291,7 @@ namespace ChaKi.Gui.AnnotationView
         private void checkbox1_Click(object sender, RoutedEventArgs e)
         {
             // IsChecked is nullable, and the indeterminate state counts as off.
-            this.WordSpacing = checkbox1.IsChecked == true ? true : false;
+            this.WordSpacing = checkbox1.IsChecked == true;
             Load();
         }
 
