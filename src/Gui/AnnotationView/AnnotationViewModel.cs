@@ -79,8 +79,7 @@ namespace ChaKi.Gui.AnnotationView
                     {
                         while (r.Read())
                         {
-                            Segment cur;
-                            cur = new Segment();
+                            Segment cur = new Segment();
                             // SQLite integers arrive boxed as long, so they are unboxed to long
                             // before narrowing to int.
                             cur.Id = (int)(long)r["id"];
